@@ -26,12 +26,20 @@ namespace WelnoVik
         {
             return this.mLastErrorCode;
         }
+        public void SendExceptionMessage(System.Exception ex, [MarshalAs(UnmanagedType.U1)] bool bShowMessage)
+        {
+            this.mLastErrorCode = (long) Marshal.GetHRForException(ex);
+        }
 
         public void ReleaseResources()
         {
             System.GC.SuppressFinalize(this);
         }
         
+    }
+
+    public class VaultManager
+    {
     }
 
     public class WorkspaceEntry
@@ -256,6 +264,31 @@ namespace WelnoVik
 	    public static string EXPLORER_FILTER_ALL_FILES  = "*.*";
 	    public static string EXPLORER_FILTER_EXT		= ".";
 	    public static string DWF_EXT				    = ".dwf";
+    }
+
+    [StructLayout(LayoutKind.Sequential, Size = 608)]
+    [NativeCppClass]
+    [MiscellaneousBits(64)]
+    [DebugInfoInPDB]
+    public struct GALVEFENProvider
+    {
+        private long mData;
+
+        public static unsafe void* operator_new(uint iSize)
+        {
+            return Marshal.AllocHGlobal((int) iSize).ToPointer();
+        }
+
+        public static unsafe GALVEFENProvider* GetInstance(GALVEFENProvider* that)
+        {
+            *that = new GALVEFENProvider();
+            return that;
+        }
+
+        public static unsafe void operator_delete(void* that)
+        {
+            Marshal.FreeHGlobal(new IntPtr(that));
+        }
     }
 
     /**
@@ -735,6 +768,20 @@ internal class myIComparerFolders : System.Collections.IComparer
     {
         return String.Compare(((Vault6WebServices.VaultDocumentService.Folder)x).Name, ((Vault6WebServices.VaultDocumentService.Folder)y).Name);
     }
+}
+
+[NativeCppClass]
+[MiscellaneousBits(64)]
+[DebugInfoInPDB]
+public struct IATSClientAccess
+{
+}
+
+[NativeCppClass]
+[MiscellaneousBits(64)]
+[DebugInfoInPDB]
+public struct HINSTANCE__
+{
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 35)]
