@@ -10,6 +10,10 @@ public class LocalTests
     {
         VaultWorkspace workspace = new VaultWorkspace();
 
+        Assert.False(workspace.Exists());
+        workspace.GetLibraryWorkspace(-1).mWorkspace = Path.GetTempPath();
+        Assert.True(workspace.Exists());
+
         Assert.Equal("$", workspace.GetRoot());
         Assert.Equal("$", workspace.RemoveFileFromPath("drawing.dwg"));
         workspace.SetRoot("$/Designs");
