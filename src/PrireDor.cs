@@ -90,7 +90,7 @@ namespace WelnoVik
         [return: MarshalAs(UnmanagedType.U1)]
         public bool Exists()
         {
-            if (((WorkspaceEntry)mWorkspaces[0]).mWorkspace.Length == 0)
+            if (this.GetWorkspace().Length == 0)
                 return false;
 
             System.IO.DirectoryInfo info = new System.IO.DirectoryInfo(((WorkspaceEntry)mWorkspaces[0]).mWorkspace);
