@@ -2,7 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Microsoft.VisualC;
-using std;
 
 namespace WelnoVik 
 {
@@ -16,7 +15,7 @@ namespace WelnoVik
         public unsafe VaultStatus()
         {
             this.mpIATSClientAccess = null;
-            this.mLastErrorCode = (long) -1;
+            this.mLastErrorCode = -1;
         }
         public unsafe void SetIATSClientAccess(IATSClientAccess* pCallback)
         {
@@ -28,7 +27,7 @@ namespace WelnoVik
         }
         public void SendExceptionMessage(System.Exception ex, [MarshalAs(UnmanagedType.U1)] bool bShowMessage)
         {
-            this.mLastErrorCode = (long) Marshal.GetHRForException(ex);
+            this.mLastErrorCode = Marshal.GetHRForException(ex);
         }
 
         public void ReleaseResources()
@@ -245,10 +244,7 @@ namespace WelnoVik
 
 	        if (mhInstance == null)
 	        {	
-                IntPtr ptr;
-
-                ptr = Marshal.GetHINSTANCE(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0]);
-                mhInstance = (HINSTANCE__*)ptr.ToPointer();
+                mhInstance = (HINSTANCE__*)Marshal.GetHINSTANCE(System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0]).ToPointer();
 	        }
 
 	        return mhInstance;
@@ -498,10 +494,10 @@ namespace WelnoVik
                 }
 
                 if (this.mFiles != null)
-	                System.Array.Sort(this.mFiles, (System.Collections.IComparer)new myIComparerFiles());
+	                System.Array.Sort(this.mFiles, new myIComparerFiles());
     
                 if (this.mFolders != null)
-	                System.Array.Sort(this.mFolders, (System.Collections.IComparer)new myIComparerFolders());
+	                System.Array.Sort(this.mFolders, new myIComparerFolders());
 
                 return true;
             }
