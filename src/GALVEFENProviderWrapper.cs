@@ -447,16 +447,16 @@ namespace WelnoVik
                     this.mFiles = mDocSvc.GetLatestFilesByFolderId(this.mRootFolder.Id, true);
                     this.mFolders = null;
 
-                    Vault6WebServices.VaultDocumentService.Folder[] nullFolders = mDocSvc.GetFoldersByParentId(this.mRootFolder.Id, false);
+                    Vault6WebServices.VaultDocumentService.Folder[] allFolders = mDocSvc.GetFoldersByParentId(this.mRootFolder.Id, false);
 
-                    if (nullFolders != null)
+                    if (allFolders != null)
                     {
                         // count that entries for the new folder array.
                         int numFolders = 0;
                         // Get the number of folders that are not cloaked.
-                        for ( int i = 0; i < nullFolders.Length; i++)
+                        for ( int i = 0; i < allFolders.Length; i++)
                         {
-                            if (!nullFolders[i].Cloaked)
+                            if (!allFolders[i].Cloaked)
                             {
                                 numFolders++;
                             }
@@ -469,12 +469,12 @@ namespace WelnoVik
                             numFolders = 0;
 
                             // Copy the entries that are not cloaked to the new array.
-                            for (int i = 0; i < nullFolders.Length; i++)
+                            for (int i = 0; i < allFolders.Length; i++)
                             {
-                                Vault6WebServices.VaultDocumentService.Folder folder = nullFolders[i];
+                                Vault6WebServices.VaultDocumentService.Folder folder = allFolders[i];
                                 if (!folder.Cloaked)
                                 {
-                                    this.mFolders[numFolders] = nullFolders[i];
+                                    this.mFolders[numFolders] = folder;
                                     numFolders++;
                                 }
                             }
