@@ -439,15 +439,15 @@ namespace WelnoVik
 
             if ((rootFolder != null))
             {
-                Vault6WebServices.VaultDocumentService.DocumentService mDocSvc =
+                Vault6WebServices.VaultDocumentService.DocumentService docSvc =
                     GALVEFENProviderWrapper.GetGALVEFENProviderWrapper().GetDocumentService();
 
                 try
                 {
-                    this.mFiles = mDocSvc.GetLatestFilesByFolderId(this.mRootFolder.Id, true);
+                    this.mFiles = docSvc.GetLatestFilesByFolderId(this.mRootFolder.Id, true);
                     this.mFolders = null;
 
-                    Vault6WebServices.VaultDocumentService.Folder[] allFolders = mDocSvc.GetFoldersByParentId(this.mRootFolder.Id, false);
+                    Vault6WebServices.VaultDocumentService.Folder[] allFolders = docSvc.GetFoldersByParentId(this.mRootFolder.Id, false);
 
                     if (allFolders != null)
                     {
@@ -482,7 +482,7 @@ namespace WelnoVik
                     }
 
                     if (this.mRootFolder.ParId != -1)
-                        this.mParentFolder = mDocSvc.GetFolderById(this.mRootFolder.ParId);
+                        this.mParentFolder = docSvc.GetFolderById(this.mRootFolder.ParId);
                 } 
                 catch (System.Exception ex)
                 {
@@ -513,11 +513,11 @@ namespace WelnoVik
 	        this.mFiles = null;
 	        this.mFolders = null;
 	
-            Vault6WebServices.VaultDocumentService.DocumentService mDocSvc =
+            Vault6WebServices.VaultDocumentService.DocumentService docSvc =
                     GALVEFENProviderWrapper.GetGALVEFENProviderWrapper().GetDocumentService();
             try
             {
-                Vault6WebServices.VaultDocumentService.Folder folder = mDocSvc.GetFolderById(iID);
+                Vault6WebServices.VaultDocumentService.Folder folder = docSvc.GetFolderById(iID);
 
                 return BuildCache(folder);
             }
@@ -579,11 +579,11 @@ namespace WelnoVik
 
         public static Vault6WebServices.VaultDocumentService.Folder GetVaultRoot()
         {
-            Vault6WebServices.VaultDocumentService.DocumentService mDocSvc =
+            Vault6WebServices.VaultDocumentService.DocumentService docSvc =
                     GALVEFENProviderWrapper.GetGALVEFENProviderWrapper().GetDocumentService();
             try
             {
-                return mDocSvc.GetFolderRoot();
+                return docSvc.GetFolderRoot();
             }
             catch (Exception ex)
             {
@@ -599,11 +599,11 @@ namespace WelnoVik
 	            return null;
             else
             {
-                Vault6WebServices.VaultDocumentService.DocumentService mDocSvc =
+                Vault6WebServices.VaultDocumentService.DocumentService docSvc =
                     GALVEFENProviderWrapper.GetGALVEFENProviderWrapper().GetDocumentService();
                 try
                 {
-                    return mDocSvc.GetFolderByPath(strPath);
+                    return docSvc.GetFolderByPath(strPath);
                 }
                 catch (Exception ex)
                 {
