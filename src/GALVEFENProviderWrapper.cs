@@ -319,31 +319,31 @@ namespace WelnoVik
         public unsafe GALVEFENProviderWrapper()
         {
 	        mUnmanaged = null;
-	        GALVEFENProvider* that = (GALVEFENProvider*)GALVEFENProvider.operator_new(608);
+	        GALVEFENProvider* memory = (GALVEFENProvider*)GALVEFENProvider.operator_new(608);
 
-	        bool thrown = false;
-	        GALVEFENProvider* @this;
+	        bool completed = false;
+	        GALVEFENProvider* provider;
 	        try 
 	        {
-		        if ((that != null))
+		        if (memory != null)
 		        {
-			        @this = GALVEFENProvider.GetInstance(that);
-			        thrown = true;
+			        provider = GALVEFENProvider.GetInstance(memory);
+			        completed = true;
 		        }
 		        else
 		        {
-			        @this = null;
-			        thrown = true;
+			        provider = null;
+			        completed = true;
 		        }
 	        }
 	        finally
 	        {
-		        if (!thrown)
+		        if (!completed)
 		        {
-			        GALVEFENProvider.operator_delete(that);
+			        GALVEFENProvider.operator_delete(memory);
 		        }
 	        }
-	        mUnmanaged = @this;
+	        mUnmanaged = provider;
 	        
 	        mSecSvc = null;
 	        mDocSvc = null;
