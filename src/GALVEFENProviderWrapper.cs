@@ -437,7 +437,7 @@ namespace WelnoVik
 
             this.mRootFolder = rootFolder;
 
-            if ((rootFolder != null))
+            if (rootFolder != null)
             {
                 Vault6WebServices.VaultDocumentService.DocumentService docSvc =
                     GALVEFENProviderWrapper.GetGALVEFENProviderWrapper().GetDocumentService();
